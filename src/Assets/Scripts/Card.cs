@@ -1,0 +1,13 @@
+namespace FreeCell
+{
+    /// <summary>
+    /// Represents the four card suits.
+    /// </summary>
+    public enum Suit
+    {
+        Spades,
+        Hearts,
+        Diamonds,
+        Clubs
+    }
+}
