@@ -66,6 +66,14 @@ namespace FreeCell.Tests
             Vector3 slot = _host.Board.columnZoneParent.GetChild(3).position + new Vector3(0f, -6 * _host.Board.stackOffset, 0f);
             Assert.Equal(slot, _host.FindView("spades_4").transform.position);
             Assert.Equal(1, _host.Manager.State.StepCount);
+
+            // 四格全满，目标是唯一的空列：上限 (1+0)×1 = 1，两张的段弹回
+            Table.Arrange(_host, new[] { "clubs_K hearts_Q clubs_J", "spades_K", "diamonds_K", "hearts_K", "clubs_Q",
+                "spades_Q", "diamonds_Q", "" }, "hearts_J", "spades_J", "diamonds_J", "clubs_10");
+            _host.Execute("drag hearts_Q col 8");
+            Assert.Equal("clubs_K hearts_Q clubs_J", Table.Column(_host, 1));
+            Assert.Equal("", Table.Column(_host, 8));
+            Assert.Equal(1, _host.Manager.State.StepCount);
         }
 
         [Fact]

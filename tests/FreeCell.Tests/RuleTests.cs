@@ -20,7 +20,8 @@ namespace FreeCell.Tests
             Assert.Equal(1, s.Tableau.CountEmptyColumns(0, 7));
             Fill(s, 4);
             Assert.True(CanMove(s, 0, 0, 1));           // (1+0)×2×2 = 4
-            Assert.True(CanMove(s, 0, 0, 7));           // 空列不看容量
+            Assert.False(CanMove(s, 0, 0, 7));          // 目标空列不算：(1+0)×2 = 2
+            Assert.True(CanMove(s, 0, 2, 7));
 
             s.Tableau.GetColumn(7).AddRun(new List<Card> { C("clubs_K") });
             Assert.False(CanMove(s, 0, 0, 1));          // (1+0)×2 = 2

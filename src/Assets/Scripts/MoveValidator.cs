@@ -33,14 +33,11 @@ namespace FreeCell
                 return false;
             }
 
-            if (!target.IsEmpty())
+            int emptyCells = CountEmptyCells(freeCells);
+            int emptyColumns = tableau.CountEmptyColumns(sourceCol, targetCol);
+            if (runLength > MaxMovableCards(emptyCells, emptyColumns))
             {
-                int emptyCells = CountEmptyCells(freeCells);
-                int emptyColumns = tableau.CountEmptyColumns(sourceCol, targetCol);
-                if (runLength > MaxMovableCards(emptyCells, emptyColumns))
-                {
-                    return false;
-                }
+                return false;
             }
 
             return true;

@@ -54,10 +54,10 @@ namespace FreeCell
             Debug.Log("f=0,e=1 拖4张到♥9: " + d + " (期望False，上限2)");
 
             bool e2 = MoveValidator.CanMoveColumnToColumn(t, cellsEmpty, 0, 2, 6);
-            Debug.Log("f=0 拖4张到空列: " + e2 + " (期望True，目标空列无需容量)");
+            Debug.Log("f=0 拖4张到空列: " + e2 + " (期望False，上限1)");
 
             bool f = MoveValidator.CanMoveColumnToColumn(t, cellsWithFour, 0, 2, 6);
-            Debug.Log("f=4 拖4张到空列: " + f + " (期望True，目标空列无需容量)");
+            Debug.Log("f=4 拖4张到空列: " + f + " (期望True，上限5)");
 
             bool g = MoveValidator.CanMoveColumnToColumn(t, cellsEmpty, 0, 5, 6);
             Debug.Log("f=0 单张♥5到空列: " + g + " (期望True)");
