@@ -19,7 +19,7 @@ namespace FreeCell
         /// <summary>给定一组牌（长度 52，按 index 顺序 = 牌桌 0..51），求出对应的 gameNumber。无匹配返回 -1</summary>
         public static int FindNumber(Card[] deal)
         {
-            for (int number = 1; number <= 32000; number++)
+            for (int number = LCGDealer.MinGameNumber; number <= LCGDealer.MaxGameNumber; number++)
             {
                 Card[] candidate = LCGDealer.Deal(number);
                 if (AreSameDeal(candidate, deal)) return number;
@@ -34,7 +34,7 @@ namespace FreeCell
         {
             HashSet<string> seen = new HashSet<string>();
             List<int> dupes = new List<int>();
-            for (int number = 1; number <= 32000; number++)
+            for (int number = LCGDealer.MinGameNumber; number <= LCGDealer.MaxGameNumber; number++)
             {
                 string key = DealToString(LCGDealer.Deal(number));
                 if (!seen.Add(key))
