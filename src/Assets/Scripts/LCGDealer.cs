@@ -25,15 +25,15 @@ namespace FreeCell
             }
 
             uint rnd = (uint)gameNumber;
-            int i2 = 52;
+            int cardsLeft = 52;
             Card[] shuffled = new Card[52];
             for (int iter = 0; iter < 52; iter++)
             {
                 rnd = rnd * 214013 + 2531011;
-                int k = (int)((rnd >> 16 & 0x7FFF) % (uint)i2);
+                int k = (int)((rnd >> 16 & 0x7FFF) % (uint)cardsLeft);
                 shuffled[iter] = initialOrder[k];
-                i2--;
-                initialOrder[k] = initialOrder[i2];
+                cardsLeft--;
+                initialOrder[k] = initialOrder[cardsLeft];
             }
 
             return shuffled;

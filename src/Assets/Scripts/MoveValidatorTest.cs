@@ -43,26 +43,26 @@ namespace FreeCell
             lists[7].Add(new Card(Suit.Diamonds, 9));
             Tableau t = new Tableau(lists);
 
-            FreeCell[] cellsWithFour = MakeCells();
-            FreeCell[] cellsEmpty = MakeCells();
-            for (int i = 0; i < 4; i++) cellsEmpty[i].TryAdd(new Card(Suit.Clubs, 2 + i));
+            FreeCell[] fourEmptyCells = MakeCells();
+            FreeCell[] noEmptyCells = MakeCells();
+            for (int i = 0; i < 4; i++) noEmptyCells[i].TryAdd(new Card(Suit.Clubs, 2 + i));
 
-            bool c = MoveValidator.CanMoveColumnToColumn(t, cellsWithFour, 0, 2, 1);
+            bool c = MoveValidator.CanMoveColumnToColumn(t, fourEmptyCells, 0, 2, 1);
             Debug.Log("f=4,e=1 拖4张到♥9: " + c + " (期望True，上限10)");
 
-            bool d = MoveValidator.CanMoveColumnToColumn(t, cellsEmpty, 0, 2, 1);
+            bool d = MoveValidator.CanMoveColumnToColumn(t, noEmptyCells, 0, 2, 1);
             Debug.Log("f=0,e=1 拖4张到♥9: " + d + " (期望False，上限2)");
 
-            bool e2 = MoveValidator.CanMoveColumnToColumn(t, cellsEmpty, 0, 2, 6);
+            bool e2 = MoveValidator.CanMoveColumnToColumn(t, noEmptyCells, 0, 2, 6);
             Debug.Log("f=0 拖4张到空列: " + e2 + " (期望False，上限1)");
 
-            bool f = MoveValidator.CanMoveColumnToColumn(t, cellsWithFour, 0, 2, 6);
+            bool f = MoveValidator.CanMoveColumnToColumn(t, fourEmptyCells, 0, 2, 6);
             Debug.Log("f=4 拖4张到空列: " + f + " (期望True，上限5)");
 
-            bool g = MoveValidator.CanMoveColumnToColumn(t, cellsEmpty, 0, 5, 6);
+            bool g = MoveValidator.CanMoveColumnToColumn(t, noEmptyCells, 0, 5, 6);
             Debug.Log("f=0 单张♥5到空列: " + g + " (期望True)");
 
-            bool h = MoveValidator.CanMoveColumnToColumn(t, cellsWithFour, 0, 0, 1);
+            bool h = MoveValidator.CanMoveColumnToColumn(t, fourEmptyCells, 0, 0, 1);
             Debug.Log("从列顶拖整列(K,Q,8...内部不合法): " + h + " (期望False)");
 
             // ---- 空当格相关 ----

@@ -30,8 +30,8 @@ namespace FreeCell
                 for (int toC = 0; toC < 8; toC++)
                 {
                     if (toC == c) continue;
-                    int cardCount = col.Count() - 1;
-                    if (MoveValidator.CanMoveColumnToColumn(state.Tableau, state.FreeCells, c, cardCount, toC))
+                    int bottomIndex = col.Count() - 1;
+                    if (MoveValidator.CanMoveColumnToColumn(state.Tableau, state.FreeCells, c, bottomIndex, toC))
                         return false;
                 }
                 // (b) 列顶 → 空当

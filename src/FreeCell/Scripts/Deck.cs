@@ -21,11 +21,11 @@ namespace FreeCell
             // 52 张牌按顺序构建
             for (int i = 0; i < 52; i++)
             {
-                int idxInSuit = i % 4;      // 0=梅花 1=方片 2=红心 3=黑桃
+                int suitIndex = i % 4;      // 0=梅花 1=方片 2=红心 3=黑桃
                 int rank = (i / 4) + 1;     // A=1 ... K=13
 
                 Suit suit;
-                switch (idxInSuit)
+                switch (suitIndex)
                 {
                     case 0: suit = Suit.Clubs;    break;   // 梅花
                     case 1: suit = Suit.Diamonds; break;   // 方片

@@ -53,13 +53,13 @@ namespace FreeCell
             // ♠堆为空时 ♥6 不安全：弹牌数应为 0
             BuildFoundation(s3, Suit.Hearts, 5);
             BuildFoundation(s3, Suit.Clubs, 5);
-            int s0 = AutoPlay.PlayAllSafeCards(s3);
-            Debug.Log($"♠5未归位时弹牌数: {s0} (期望0)");
+            int played = AutoPlay.PlayAllSafeCards(s3);
+            Debug.Log($"♠5未归位时弹牌数: {played} (期望0)");
 
             // 黑堆都到5：弹♥6
             BuildFoundation(s3, Suit.Spades, 5);
-            s0 = AutoPlay.PlayAllSafeCards(s3);
-            Debug.Log($"黑5都归位后弹牌数: {s0} (期望1)");
+            played = AutoPlay.PlayAllSafeCards(s3);
+            Debug.Log($"黑5都归位后弹牌数: {played} (期望1)");
             Debug.Log("♥堆: " + s3.GetFoundation(Suit.Hearts).ToDebugString() + "(应到6)");
             Debug.Log("列1: " + s3.Tableau.GetColumn(0).ToDebugString() + "(应空)");
 
@@ -71,8 +71,8 @@ namespace FreeCell
             for (int i = 2; i < 8; i++) custom3[i] = new List<Card>();
             GameState s4 = new GameState(101, custom3);
             BuildFoundation(s4, Suit.Diamonds, 1); // ♦A 已归位
-            int s1Count = AutoPlay.PlayAllSafeCards(s4);
-            Debug.Log($"A/2特例弹牌数: {s1Count} (期望2：♥A和♦2都弹)");
+            int playedA2 = AutoPlay.PlayAllSafeCards(s4);
+            Debug.Log($"A/2特例弹牌数: {playedA2} (期望2：♥A和♦2都弹)");
             Debug.Log("♥堆: " + s4.GetFoundation(Suit.Hearts).ToDebugString() + "(A)");
             Debug.Log("♦堆: " + s4.GetFoundation(Suit.Diamonds).ToDebugString() + "(A 2)");
 
@@ -112,8 +112,8 @@ namespace FreeCell
             // 空当放 ♥3
             s6.FreeCells[0].TryAdd(new Card(Suit.Hearts, 3));
 
-            int s2a = AutoPlay.PlayAllSafeCards(s6);
-            Debug.Log($"空当格来源弹牌数: {s2a} (期望1)");
+            int playedFromCell = AutoPlay.PlayAllSafeCards(s6);
+            Debug.Log($"空当格来源弹牌数: {playedFromCell} (期望1)");
             Debug.Log("♥堆: " + s6.GetFoundation(Suit.Hearts).ToDebugString() + "(A 2 3)");
             Debug.Log($"空当格0空: {s6.FreeCells[0].IsEmpty()} (期望True)");
 
