@@ -100,10 +100,9 @@ namespace FreeCell
             sCell.TryAdd(new Card(Suit.Spades, 2));
             Debug.Log("♠2(空当格)→♠A堆: " + MoveValidator.CanMoveFreeToFoundation(sCell, sFound) + " (期望True)");
 
-            FreeCell fcA = fc;                 // 有牌的空当格
             FreeCell fcB = new FreeCell();     // 空空当格
-            Debug.Log("空当格→空当格(目标空): " + MoveValidator.CanMoveFreeToFree(fcA, fcB) + " (期望True)");
-            Debug.Log("空当格→空当格(目标满): " + MoveValidator.CanMoveFreeToFree(fcA, occupied) + " (期望False)");
+            Debug.Log("空当格→空当格(目标空): " + MoveValidator.CanMoveFreeToFree(fc, fcB) + " (期望True)");
+            Debug.Log("空当格→空当格(目标满): " + MoveValidator.CanMoveFreeToFree(fc, occupied) + " (期望False)");
 
             Debug.Log("===== 验证完成 =====");
         }
