@@ -4,7 +4,7 @@ namespace FreeCell
 
     /// <summary>
     /// 一列牌，底部为数组末尾（cards[Count-1]）。列的含义仅由牌的先后顺序隐含，
-    /// 列本身不存储序号 —— 符合用户要求的“列没有编号的先后区别”。
+    /// 列本身不存储序号。
     /// </summary>
     public class Column
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace FreeCell
 {
     /// <summary>
-    /// 阶段④验证器。用自定义起始局面直接造 GameState，
+    /// 流程验证器。用自定义起始局面直接造 GameState，
     /// 逐项校验：选牌移牌 / 死局 / 基础堆判定 / A/2 / 空当格 / 4张超级移动 / 撤销。
     /// 挂任意 GameObject，Play 模式看日志。
     /// </summary>
